@@ -23,8 +23,6 @@ namespace Email
 
         private string from;
         private string to;
-        private string body;
-        private string title;
 
         public EmailHandler(string from, string to)
         {
@@ -62,7 +60,8 @@ namespace Email
                 // Reachability means only that a TCP connection to port 587 opens; no SMTP
                 // handshake or login is attempted, so bad credentials still report
                 // ServerReachable.
-                TcpClient client = new TcpClient("smtp.gmail.com", 587);
+                // The host is read from SMTP_HOST where that is set, else smtp.gmail.com.
+                TcpClient client = new TcpClient(Environment.GetEnvironmentVariable("SMTP_HOST") ?? "smtp.gmail.com", 587);
                 client.Close();
 
                 e.Result = EmailResponse.ServerReachable;
@@ -89,11 +88,7 @@ namespace Email
             bw.DoWork += new DoWorkEventHandler(sendEmail);
             bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(target);
 
-            // Body and title are kept in fields that the worker reads later, so a second call
-            // before the first worker runs can overwrite what the first one sends.
-            body = new_body;
-            title = new_title;
-            bw.RunWorkerAsync();
+            bw.RunWorkerAsync(new string[] { new_title, new_body });
         }
 
         /// <summary>
@@ -104,15 +99,16 @@ namespace Email
         /// <param name="e"></param>
         private void sendEmail(object sender, DoWorkEventArgs e)
         {
+            string[] text = (string[])e.Argument;
             Message message = new Message();
             message.From = new Address(from);
             message.To.Add(new Address(to));
 
-            message.Subject = title;
+            message.Subject = text[0];
             message.Priority = MessagePriority.High;
 
             MimeBody mb = new MimeBody(BodyFormat.Text);
-            mb.Text = body;
+            mb.Text = text[1];
         
             message.BodyText = mb;
 
